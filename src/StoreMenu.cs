@@ -85,7 +85,7 @@ public class StoreMenu : MonoBehaviour {
         }
         else if (GameController.tokenScore >= shipz[index].price)
         {
-            GameController.Instance.AddTokenScore(shipz[index].price);
+            GameController.Instance.AddTokenScore(-shipz[index].price);
             GameController.Instance.SaveTokenScore();
             
             shipz[index].unlocked = true;
