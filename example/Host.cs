@@ -110,6 +110,8 @@ public class Host
 		s.AppendLine($"camera {scene.camera.transform.position}");
 		string Count(params ObjectPooler[] pools) => pools.Sum(p => Engine.Objects.Count(o => o.transform.parent == p.transform && o.activeSelf)).ToString();
 		s.AppendLine($"field: torpedoes {Count(scene.torpedoes)} (activeHazards {scene.game.activeHazards}), enemy ships {Count(scene.enemyShips)}, shields {Count(scene.shields)}, coins {Count(scene.coins)}, explosions {Count(scene.explosions)}, tiles {Count(scene.backgrounds)}");
+		foreach (GameObject torpedo in Engine.Objects.Where(o => o.activeSelf && o.GetComponent<TorpedoBehaviour>() != null))
+			s.AppendLine($"  torpedo at {torpedo.transform.position} heading {torpedo.transform.eulerAngles.z:0}");
 		if (scene.store.RootUI.activeInHierarchy)
 			foreach (Shippy model in scene.store.shipz)
 				s.AppendLine($"store ship {model.shipIndex}: {(model.unlocked ? "owned" : "locked, price " + model.priceTxt.text)} alpha {model.artImg.color.a}{(model.selectedImg.gameObject.activeSelf ? ", selected" : "")}");
