@@ -79,7 +79,7 @@ public class Player : MonoBehaviour
 
             /*important to understand here! we want to change direction by our axis input, while the spaceship keeps flying along its own up direction
              "Up" of the spaceship transform is rotated with the turning, so the flight direction follows the turn*/
-            inputDir = h * deltaTime * (TurnSpeed - TapTurnRetarder);
+            inputDir = h * deltaTime * Mathf.Abs(TurnSpeed - TapTurnRetarder);
 
             //our tilt direction for tilting the spaceship smoothly when changing direction
             tiltDir = h;
@@ -99,10 +99,9 @@ public class Player : MonoBehaviour
 
             //calculate the desired target angle we should turn towards by our input
             float theta = Mathf.Atan2(h, v);
-            // With no stick input Atan2(0, 0) returns 0, so the last target is kept and the ship
-            // holds its heading. Pushing straight up also gives 0 and likewise leaves the target
-            // unchanged.
-            if (theta != 0)
+            // With no stick input the last target is kept and the ship holds its heading; pushing
+            // straight up gives 0, which is a target like any other.
+            if (h != 0 || v != 0)
             {
                 targetAngle = theta;
             }

@@ -123,6 +123,19 @@ public class PlayTests
 		host.Do("wait 1");
 		Assert.InRange(ship.eulerAngles.z, 85f, 95f);
 		Assert.InRange(ship.up.x * 7.5f, -7.6f, -7.4f);
+		// Pushed straight up, it turns back to up.
+		host.Do("axis 0 1");
+		host.Do("wait 3");
+		Assert.True(ship.up.y > 0.99f);
+
+		// Tap mode with the script's own settings, where the retarder exceeds the turn speed: right
+		// still turns clockwise.
+		host.Do("tapmode");
+		host.scene.player.TurnSpeed = 5f;
+		host.scene.player.TapTurnRetarder = 20f;
+		host.Do("axis 1 0");
+		host.Do("wait 1");
+		Assert.InRange(ship.eulerAngles.z, 300f, 359f);
 	}
 
 	[Fact]
