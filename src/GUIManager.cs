@@ -498,7 +498,7 @@ public class GUIManager : MonoBehaviour {
 
         ad = Admob.Instance();
         // Both handlers are attached before initAdmob so no early ad event is missed.
-        ad.rewardedVideoEventHandler += ОnRewardedVideoEvent;
+        ad.rewardedVideoEventHandler += OnRewardedVideoEvent;
 
         ad.interstitialEventHandler += OnInterstitialEvent;
         ad.setIsDesignedForFamilies(true);
@@ -570,7 +570,7 @@ public class GUIManager : MonoBehaviour {
         }
     }
 
-    void ОnRewardedVideoEvent(string eventName, string msg)
+    void OnRewardedVideoEvent(string eventName, string msg)
     {
         if (eventName == AdmobEvent.onAdOpened)
         {         
