@@ -365,8 +365,7 @@ public class GUIManager : MonoBehaviour {
             bonusCoinz.text = "+" + bonusToAdd.ToString();
             GameController.Instance.AddTokenScore(bonusToAdd);
             GameController.Instance.SaveTokenScore();
-            bool adReady = Admob.Instance().isRewardedVideoReady();
-            if (adReady)
+            if (Admob.Instance().isRewardedVideoReady())
             {
                 AdX2BonusObj.SetActive(true);
             }
@@ -384,8 +383,7 @@ public class GUIManager : MonoBehaviour {
 
     public bool IsVideoAdReady()
     {
-        bool adReady = Admob.Instance().isRewardedVideoReady();
-        return adReady;
+        return Admob.Instance().isRewardedVideoReady();
     }
 
     public void OnAdX2Clicked()

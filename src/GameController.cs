@@ -604,7 +604,7 @@ public class GameController : MonoBehaviour {
 			if (torpedo != null) {
 				// Each next torpedo is offset along the previous one's facing, so the group forms
 				// a line heading the same way.
-				spawnPosition += (Vector3)torpedo.transform.up * spread;
+				spawnPosition += torpedo.transform.up * spread;
 			}
 		}
 

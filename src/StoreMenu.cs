@@ -137,7 +137,6 @@ public class StoreMenu : MonoBehaviour {
     /// </summary>
     void SaveAllUnlocked(int selectedShipIndex)
     {
-        string active = String.Empty;
         List<string> allUnlocked = new List<string>();
         foreach (Shippy item in shipz)
         {        
@@ -146,7 +145,7 @@ public class StoreMenu : MonoBehaviour {
                 allUnlocked.Add(item.shipIndex.ToString());
             }
         }
-        active = String.Join(",", allUnlocked.ToArray());
+        string active = String.Join(",", allUnlocked.ToArray());
         GameController.activeUnlockedShips = active;
         GameController.Instance.SaveUnlockedShips(active);
     }
@@ -157,8 +156,7 @@ public class StoreMenu : MonoBehaviour {
     /// </summary>
     void LoadUnlockedShipsByIndex(string usi)
     {
-        List<int> actShips = new List<int>();
-        actShips = System.Linq.Enumerable.ToList(Array.ConvertAll(usi.Split(','), int.Parse));
+        List<int> actShips = System.Linq.Enumerable.ToList(Array.ConvertAll(usi.Split(','), int.Parse));
 
         foreach (Shippy item in shipz)
         {

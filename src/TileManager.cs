@@ -117,14 +117,12 @@ public class TileManager : MonoBehaviour {
 		int cntrX = Mathf.RoundToInt(gameCamera.transform.position.x / tileSize);
 		int cntrY = Mathf.RoundToInt(gameCamera.transform.position.y / tileSize);
 
-		int tilesCount = additionalTiles;
-
 		for (int i = 0; i < tiles.Length; i++) {
 			float dstX = Mathf.Abs(cntrX - tiles[i].x);
 			float dstY = Mathf.Abs(cntrY - tiles[i].y);
 
 			// Tiles more than two tiles from the camera on either axis are freed.
-			if (dstX > tilesCount || dstY > tilesCount) {
+			if (dstX > additionalTiles || dstY > additionalTiles) {
 				ClearTiles(tiles[i]);
 				// Freed tiles take the centre coordinates so they count as in range until reused.
 				tiles[i].x = cntrX;
