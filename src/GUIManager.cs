@@ -517,22 +517,18 @@ public class GUIManager : MonoBehaviour {
 
     void RequestInterstitial()
     {
-        {
-            Admob.Instance().loadInterstitial();
-        }
+        Admob.Instance().loadInterstitial();
     }
 
     void ShowInterstitialAd()
     {
+        if (Admob.Instance().isInterstitialReady())
         {
-            if (Admob.Instance().isInterstitialReady())
-            {
-                Admob.Instance().showInterstitial();
-            }
-            else
-            {
-                RequestInterstitial();
-            }
+            Admob.Instance().showInterstitial();
+        }
+        else
+        {
+            RequestInterstitial();
         }
     }
 
@@ -547,24 +543,20 @@ public class GUIManager : MonoBehaviour {
     // Call this method to load ad
     void RequestRewardBasedVideo()
     {
-        {
-            string adID = "YOUR_ADMOB_REWARDED_VIDEO_ID";
-            Admob.Instance().loadRewardedVideo(adID);
-        }
+        string adID = "YOUR_ADMOB_REWARDED_VIDEO_ID";
+        Admob.Instance().loadRewardedVideo(adID);
     }
 
     // call this method to show Video Ad
     void ShowVideoAd()
     {
+        if (Admob.Instance().isRewardedVideoReady())
         {
-            if (Admob.Instance().isRewardedVideoReady())
-            {
-                Admob.Instance().showRewardedVideo();
-            }
-            else
-            {
-                RequestRewardBasedVideo();
-            }
+            Admob.Instance().showRewardedVideo();
+        }
+        else
+        {
+            RequestRewardBasedVideo();
         }
     }
 
