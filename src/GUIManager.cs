@@ -14,9 +14,9 @@ using UnityEngine.Events;
 public class GUIManager : MonoBehaviour {
 
     /// <summary>
-    /// Tags which reward the next rewarded video grants; reset to NOrewarD when the video closes.
+    /// Tags which reward the next rewarded video grants; reset to NoReward when the video closes.
     /// </summary>
-    private enum AdReward { NOrewarD, Revive, onAdX2, onAdPlus};
+    private enum AdReward { NoReward, Revive, onAdX2, onAdPlus};
     
     public static GUIManager guiInstance;
 
@@ -580,7 +580,7 @@ public class GUIManager : MonoBehaviour {
                     Invoke("ShowDeathMenu",0.1f);
                 }              
             }
-            rewardT = AdReward.NOrewarD;
+            rewardT = AdReward.NoReward;
             // A rewarded video plays once, so a new one is loaded after every close.
             RequestRewardBasedVideo();
         }
